@@ -26,7 +26,7 @@ namespace HotelRestPrintServer
         private Softone.XModule orderDoc;
 
         private System.Timers.Timer timerThreaded;
-        private bool iAmRunning;
+        private int iAmRunning;
 
 
         private static ObservableCollection<PrintJob> PrintJobs;
@@ -184,7 +184,7 @@ namespace HotelRestPrintServer
 
         private void DotheThing()
         {
-            if (iAmRunning)
+            if (System.Threading.Interlocked.CompareExchange(ref iAmRunning, 1, 0) == 1)
             {
                 if (timerThreaded.Interval < Globals.timerRegular) timerThreaded.Interval = Globals.timerRegular;
                 return;
@@ -192,21 +192,22 @@ namespace HotelRestPrintServer
 
 
             //check if there are, as yet uncompleted prints
-            var RemaingJobs = from q in PrintJobs
+            var RemaingJobs = this.Dispatcher.Invoke(new Func<List<PrintJob>>(() => (from q in PrintJobs
                               where !q.Completed
-                              select q;
+                              select q).ToList()));
 
             if (RemaingJobs.Count() > 0)
             {
-                iAmRunning = true;
-
                 threadedStatusBarItems.CurrentJobs = RemaingJobs.Count();
                 UpdateStatusBar();                
 
                 if (timerThreaded.Interval < Globals.timerRegular) timerThreaded.Interval = Globals.timerRegular;
             }
             else
+            {
+                iAmRunning = 0;
                 return;
+            }
 
 
             //process them
@@ -246,7 +247,7 @@ namespace HotelRestPrintServer
                     {
                         //port not found ... exceptional situation...
                         this.postoPrinter = null;
-                        return;
+                        continue;
                     }
 
 
@@ -307,6 +308,8 @@ namespace HotelRestPrintServer
                         ret = null;
                     }
 
+                    if (!FromQueue.Completed) continue; //not printed: it stays pending for a later pass
+
                     FromQueue.ComplDate = DateTime.Now;
 
                     if (FromQueue.DeleteAfterPrint)
@@ -333,14 +336,14 @@ namespace HotelRestPrintServer
             }
             finally 
             {
-                iAmRunning = false;
+                iAmRunning = 0;
             }
 
 
-            //check again if there are incompleted prints
-            var RemaingJobsAgain = from q in PrintJobs
-                              where !q.Completed
-                              select q;
+            //check again if there are incompleted prints that came in meanwhile (skipped or failed ones wait for the next tick)
+            var RemaingJobsAgain = this.Dispatcher.Invoke(new Func<List<PrintJob>>(() => (from q in PrintJobs
+                              where !q.Completed && !RemaingJobs.Contains(q)
+                              select q).ToList()));
 
 
             if (RemaingJobsAgain.Count() > 0)
@@ -438,7 +441,7 @@ namespace HotelRestPrintServer
 
         private void TryStartPrintNow()
         {
-            if (iAmRunning) return;
+            if (iAmRunning == 1) return;
             timerThreaded.Interval = Globals.timerImmediate;
         }
 
@@ -548,6 +551,7 @@ namespace HotelRestPrintServer
                     PrintJob pj = new PrintJob();
                     pj.PrintServerID = Globals.printServerID;
                     pj.PrintJobID = Convert.ToInt32(t[i, "CCCHRPSJOBS"]);
+                    if (PrintJobs.Any(q => q.PrintJobID == pj.PrintJobID)) continue; //already listed
                     pj.Trndate = Convert.ToDateTime(t[i, "TRNDATE"]);
                     pj.HotelDate = Convert.ToDateTime(t[i, "HOTELDATE"]);
                     pj.OrderID = Convert.ToInt32(t[i, "CCCHRORDER"]);
