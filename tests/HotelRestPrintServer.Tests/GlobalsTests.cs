@@ -7,14 +7,14 @@ namespace HotelRestPrintServer.Tests
     public class GlobalsTests
     {
         [Fact]
-        public void PrintSosourceTakesTheRetailDocOnlyForAReceiptWithARetailForm()
+        public void PrintSourceTakesTheRetailDocOnlyForAReceiptWithARetailForm()
         {
             PostoPrinter withRetailForm = new PostoPrinter();
             withRetailForm.TemplatesLian = 7;
 
-            Assert.Equal(Globals.PrintSosourceEnum.RetailDoc, Globals.PrintSosource(Globals.DocType.Receipt, withRetailForm));
-            Assert.Equal(Globals.PrintSosourceEnum.Order, Globals.PrintSosource(Globals.DocType.Receipt, new PostoPrinter()));
-            Assert.Equal(Globals.PrintSosourceEnum.Order, Globals.PrintSosource(Globals.DocType.Order, withRetailForm));
+            Assert.Equal(Globals.PrintSourceEnum.RetailDoc, Globals.PrintSource(Globals.DocType.Receipt, withRetailForm));
+            Assert.Equal(Globals.PrintSourceEnum.Order, Globals.PrintSource(Globals.DocType.Receipt, new PostoPrinter()));
+            Assert.Equal(Globals.PrintSourceEnum.Order, Globals.PrintSource(Globals.DocType.Order, withRetailForm));
         }
 
         [Fact]

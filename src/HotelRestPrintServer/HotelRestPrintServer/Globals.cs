@@ -36,7 +36,7 @@ namespace HotelRestPrintServer
             Receipt = 1
         }
 
-        public enum PrintSosourceEnum
+        public enum PrintSourceEnum
         {
             RetailDoc,
             Order
@@ -74,10 +74,10 @@ namespace HotelRestPrintServer
         /// <summary>
         /// A receipt prints from the retail document when its posto printer has a retail form; all else from the order
         /// </summary>
-        public static PrintSosourceEnum PrintSosource(DocType docType, PostoPrinter postoPrinter)
+        public static PrintSourceEnum PrintSource(DocType docType, PostoPrinter postoPrinter)
         {
-            if (docType == DocType.Receipt && postoPrinter.TemplatesLian > 0) return PrintSosourceEnum.RetailDoc;
-            return PrintSosourceEnum.Order;
+            if (docType == DocType.Receipt && postoPrinter.TemplatesLian > 0) return PrintSourceEnum.RetailDoc;
+            return PrintSourceEnum.Order;
         }
 
         //a posto printer's Printer setting is "printer name[;file to print to]"

@@ -251,9 +251,9 @@ namespace HotelRestPrintServer
                     }
 
 
-                    switch (Globals.PrintSosource((Globals.DocType)FromQueue.DocTypeID, this.postoPrinter))
+                    switch (Globals.PrintSource((Globals.DocType)FromQueue.DocTypeID, this.postoPrinter))
                     {
-                        case Globals.PrintSosourceEnum.RetailDoc:
+                        case Globals.PrintSourceEnum.RetailDoc:
                             {
                                 retailDoc.LocateData(FromQueue.Findoc);
 
@@ -263,7 +263,7 @@ namespace HotelRestPrintServer
                                 printParams[1] = postoPrinter.TemplatesLian;
                                 break;
                             }
-                        case Globals.PrintSosourceEnum.Order:
+                        case Globals.PrintSourceEnum.Order:
                             {
                                 orderDoc.LocateData(FromQueue.OrderID);
 
