@@ -168,7 +168,7 @@ namespace HotelRestPrintServer
 
         private void timerThreaded_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            DotheThing();
+            PrintRemainingJobs();
         }
 
         void ni_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -182,7 +182,7 @@ namespace HotelRestPrintServer
 
        
 
-        private void DotheThing()
+        private void PrintRemainingJobs()
         {
             if (System.Threading.Interlocked.CompareExchange(ref iAmRunning, 1, 0) == 1)
             {
@@ -192,13 +192,13 @@ namespace HotelRestPrintServer
 
 
             //check if there are, as yet uncompleted prints
-            var RemaingJobs = this.Dispatcher.Invoke(new Func<List<PrintJob>>(() => (from q in PrintJobs
+            var RemainingJobs = this.Dispatcher.Invoke(new Func<List<PrintJob>>(() => (from q in PrintJobs
                               where !q.Completed
                               select q).ToList()));
 
-            if (RemaingJobs.Count() > 0)
+            if (RemainingJobs.Count() > 0)
             {
-                threadedStatusBarItems.CurrentJobs = RemaingJobs.Count();
+                threadedStatusBarItems.CurrentJobs = RemainingJobs.Count();
                 UpdateStatusBar();                
 
                 if (timerThreaded.Interval < Globals.timerRegular) timerThreaded.Interval = Globals.timerRegular;
@@ -216,7 +216,7 @@ namespace HotelRestPrintServer
             {
                 //first put stuff in local queue....
 
-                foreach (PrintJob p in RemaingJobs)
+                foreach (PrintJob p in RemainingJobs)
                 {
                     printQueue.Enqueue(p);
                 }
@@ -341,14 +341,14 @@ namespace HotelRestPrintServer
 
 
             //check again if there are incompleted prints that came in meanwhile (skipped or failed ones wait for the next tick)
-            var RemaingJobsAgain = this.Dispatcher.Invoke(new Func<List<PrintJob>>(() => (from q in PrintJobs
-                              where !q.Completed && !RemaingJobs.Contains(q)
+            var RemainingJobsAgain = this.Dispatcher.Invoke(new Func<List<PrintJob>>(() => (from q in PrintJobs
+                              where !q.Completed && !RemainingJobs.Contains(q)
                               select q).ToList()));
 
 
-            if (RemaingJobsAgain.Count() > 0)
+            if (RemainingJobsAgain.Count() > 0)
             {
-                DotheThing();
+                PrintRemainingJobs();
             }
             else
             {
