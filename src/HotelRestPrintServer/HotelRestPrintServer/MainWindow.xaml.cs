@@ -86,9 +86,7 @@ namespace HotelRestPrintServer
 
             Globals.printServerID = ini.GetValue("LOGIN", "ServerID", 1);
 
-            DateTime dt = new DateTime(2014, 05, 22);
-
-            X=Softone.XSupport.Login(Globals.xco, Globals.username, Globals.password, Globals.company, Globals.branch, new System.DateTime(dt.Year,dt.Month,dt.Day));
+            X=Softone.XSupport.Login(Globals.xco, Globals.username, Globals.password, Globals.company, Globals.branch, new DateTime(2014, 05, 22));
 
             Globals.SetX(X); //needed to let globals know the current xsupprt ...
 
@@ -410,7 +408,7 @@ namespace HotelRestPrintServer
 
                     if (request.QueryString.AllKeys.Contains("da")) 
                     {
-                        pj.DeleteAfterPrint = request.QueryString["da"]== "1" ? true : false;
+                        pj.DeleteAfterPrint = request.QueryString["da"] == "1";
                     }
                     
                    
